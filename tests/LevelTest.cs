@@ -1,0 +1,33 @@
+using UnityEngine;
+using Xunit;
+
+// The stand-in's scene is static, so the tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+// Each test builds the level through the example's own code and plays it with held keys.
+public abstract class LevelTest
+{
+    protected readonly GameObject player;
+    protected readonly PlayerStateList pState;
+
+    protected LevelTest()
+    {
+        Level.Build();
+        player = Level.player;
+        pState = player.GetComponent<PlayerStateList>();
+    }
+
+    protected static void Play(int frames, params string[] keys)
+    {
+        Engine.Hold(keys);
+        Engine.Run(frames);
+    }
+
+    protected static T Private<T>(object target, string field)
+    {
+        return (T)target.GetType().GetField(field, System.Reflection.BindingFlags.Instance
+            | System.Reflection.BindingFlags.NonPublic).GetValue(target);
+    }
+
+    protected Vector3 Position => player.transform.position;
+}
