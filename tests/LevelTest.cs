@@ -7,15 +7,13 @@ using Xunit;
 // Each test builds the level through the example's own code and plays it with held keys.
 public abstract class LevelTest
 {
-    protected readonly GameObject player;
-    protected readonly PlayerStateList pState;
-
     protected LevelTest()
     {
         Level.Build();
-        player = Level.player;
-        pState = player.GetComponent<PlayerStateList>();
     }
+
+    protected static GameObject player => Level.player;
+    protected static PlayerStateList pState => player.GetComponent<PlayerStateList>();
 
     protected static void Play(int frames, params string[] keys)
     {
@@ -29,5 +27,5 @@ public abstract class LevelTest
             | System.Reflection.BindingFlags.NonPublic).GetValue(target);
     }
 
-    protected Vector3 Position => player.transform.position;
+    protected static Vector3 Position => player.transform.position;
 }
