@@ -30,17 +30,15 @@ namespace UnityEngine.InputSystem
     {
         internal static readonly List<InputActionMap> enabled = new List<InputActionMap>();
         private readonly List<InputAction> actions = new List<InputAction>();
-        public readonly string name;
 
         public InputActionMap(string name)
         {
-            this.name = name;
         }
 
         public InputAction AddAction(string name, InputActionType type = InputActionType.Value,
             string binding = null, string interactions = null)
         {
-            InputAction action = new InputAction { name = name, interactions = interactions };
+            InputAction action = new InputAction { interactions = interactions };
             if (binding != null)
             {
                 action.key = InputAction.Key(binding);
@@ -74,7 +72,7 @@ namespace UnityEngine.InputSystem
     public class InputAction
     {
         private const double tapTime = 0.2, holdTime = 0.4, slack = 1e-6;
-        public string name;
+        // Only "Tap,Hold" is used: a tap performs on a quick release, a hold once held long enough.
         internal string interactions;
         internal string key;
         private readonly Dictionary<string, string> parts = new Dictionary<string, string>();
