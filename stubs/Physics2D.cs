@@ -104,6 +104,7 @@ namespace UnityEngine
         internal static void Step()
         {
             List<Collider2D> all = Colliders();
+            List<Collider2D> walls = all.Where(c => !c.isTrigger && c.GetComponent<Rigidbody2D>() == null).ToList();
             foreach (Rigidbody2D body in Engine.objects.Where(o => o.activeInHierarchy)
                 .Select(o => o.GetComponent<Rigidbody2D>()).Where(b => b != null))
             {
@@ -112,8 +113,7 @@ namespace UnityEngine
                 v *= 1 / (1 + body.drag * Time.deltaTime);
                 body.transform.position += (Vector3)(v * Time.deltaTime);
                 Collider2D own = body.GetComponent<Collider2D>();
-                foreach (Collider2D wall in all.Where(c => own != null && !own.isTrigger && !c.isTrigger
-                    && c.GetComponent<Rigidbody2D>() == null))
+                foreach (Collider2D wall in own == null || own.isTrigger ? Enumerable.Empty<Collider2D>() : walls)
                 {
                     Vector2 overlap = own.Overlap(wall);
                     if (overlap.x <= 0 || overlap.y <= 0)

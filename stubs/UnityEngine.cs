@@ -84,8 +84,7 @@ namespace UnityEngine
             components.Add(component);
             if (component is MonoBehaviour behaviour && activeInHierarchy)
             {
-                behaviour.Send("Awake");
-                behaviour.Send("OnEnable");
+                behaviour.Awaken();
             }
             return component;
         }
@@ -118,8 +117,7 @@ namespace UnityEngine
         {
             foreach (MonoBehaviour behaviour in components.OfType<MonoBehaviour>())
             {
-                behaviour.Send("Awake");
-                behaviour.Send("OnEnable");
+                behaviour.Awaken();
             }
             foreach (Transform child in transform.children.Where(c => c.gameObject.activeSelf))
             {
@@ -197,6 +195,13 @@ namespace UnityEngine
         internal bool started;
         private static readonly Dictionary<(Type, string), MethodInfo> methods =
             new Dictionary<(Type, string), MethodInfo>();
+
+        // Awake and OnEnable, when the behaviour joins an active object.
+        internal void Awaken()
+        {
+            Send("Awake");
+            Send("OnEnable");
+        }
 
         public void StartCoroutine(IEnumerator routine)
         {
@@ -343,18 +348,14 @@ namespace UnityEngine
                 Send("Update");
                 foreach (var routine in routines.ToList())
                 {
-                    routines.Remove(routine);
                     if (!routine.owner.gameObject.activeInHierarchy)
                     {
-                        continue;
+                        routines.Remove(routine);
                     }
-                    if (routine.frame < frame && time >= routine.until - 1e-6)
+                    else if (routine.frame < frame && time >= routine.until - 1e-6)
                     {
+                        routines.Remove(routine);
                         Resume(routine.owner, routine.body);
-                    }
-                    else
-                    {
-                        routines.Add(routine);
                     }
                 }
                 foreach (GameObject obj in doomed.ToList())
@@ -374,7 +375,7 @@ namespace UnityEngine
             return Gizmos.drawn.ToList();
         }
 
-        internal static IEnumerable<MonoBehaviour> Behaviours()
+        private static IEnumerable<MonoBehaviour> Behaviours()
         {
             return objects.Where(o => o.activeInHierarchy)
                 .SelectMany(o => o.components.OfType<MonoBehaviour>()).ToList();
