@@ -151,7 +151,8 @@ public static class Level
         return box;
     }
 
-    private static object Get(object target, string field)
+    // Reads a field, private ones included.
+    public static object Get(object target, string field)
     {
         return Field(target, field).GetValue(target);
     }

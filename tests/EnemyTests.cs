@@ -110,9 +110,7 @@ public class EnemyTests : LevelTest
     [Fact]
     public void DiesWithItsChildrenWhenHealthRunsOut()
     {
-        Play(102, "d");
-        Play(2, "j");
-        Play(10);
+        WalkUpAndTapTheEnemy();
         Assert.Equal(4, EnemyHealth);
         Play(145, "j");
         Play(10);
@@ -124,9 +122,7 @@ public class EnemyTests : LevelTest
     [Fact]
     public void DamageThatOvershootsStillKills()
     {
-        Play(102, "d");
-        Play(2, "j");
-        Play(10);
+        WalkUpAndTapTheEnemy();
         Play(100, "j");
         Play(10);
         Assert.Equal(1, EnemyHealth);

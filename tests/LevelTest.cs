@@ -23,8 +23,15 @@ public abstract class LevelTest
 
     protected static T Private<T>(object target, string field)
     {
-        return (T)target.GetType().GetField(field, System.Reflection.BindingFlags.Instance
-            | System.Reflection.BindingFlags.NonPublic).GetValue(target);
+        return (T)Level.Get(target, field);
+    }
+
+    // Walks up to the enemy, taps one attack and waits: the enemy is left at 4 health.
+    protected static void WalkUpAndTapTheEnemy()
+    {
+        Play(102, "d");
+        Play(2, "j");
+        Play(10);
     }
 
     protected static Vector3 Position => player.transform.position;

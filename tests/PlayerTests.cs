@@ -183,9 +183,7 @@ public class PlayerTests : LevelTest
     public void ChargedAttackDamageGrowsWithTheHold(int frames, int damage)
     {
         EnemyInformation enemy = Level.enemy.GetComponent<EnemyInformation>();
-        Play(102, "d");
-        Play(2, "j");
-        Play(10);
+        WalkUpAndTapTheEnemy();
         Assert.Equal(4, Private<int>(enemy, "currentHealth"));
         Play(frames, "j");
         Play(10);
@@ -195,9 +193,7 @@ public class PlayerTests : LevelTest
     [Fact]
     public void ChargeReleasesItselfPastMaxStrength()
     {
-        Play(102, "d");
-        Play(2, "j");
-        Play(10);
+        WalkUpAndTapTheEnemy();
         Play(180, "j");
         Assert.False(pState.chargingAttack);
         Assert.Equal(0, Private<int>(Level.enemy.GetComponent<EnemyInformation>(), "currentHealth"));
