@@ -43,7 +43,9 @@ public class HerbalAbilities : MonoBehaviour
         // Cooldown time only grows inside this coroutine, which runs once per frame through
         // Update.
         eInfo.timeSinceAttack += Time.deltaTime;
-        if (eState.playerInRange == true && (eInfo.timeSinceAttack >= eInfo.attackCD))
+        // playerInRange outlives an attack while the player stays in the hitbox, so the attack
+        // also waits for a hitbox to claim attackDir again.
+        if (eState.playerInRange == true && eState.attackDir != null && (eInfo.timeSinceAttack >= eInfo.attackCD))
         {
             eInfo.timeSinceAttack = 0;
             eState.attacking = true;
@@ -77,6 +79,8 @@ public class HerbalAbilities : MonoBehaviour
             }
             else
             {
+                // The cancelled-cast colour stays visible for attackDuration, as the hit marker does.
+                yield return new WaitForSeconds(eInfo.attackDuration);
                 eState.attackDir.GetComponent<SpriteRenderer>().enabled = false;
                 // Clearing attackDir lets a hitbox claim the next attack.
                 eState.attackDir = null;

@@ -157,8 +157,8 @@ public class PlayerAbilities : MonoBehaviour
         //segurar o botão de ataque
         if (pState.chargingAttack && timeSinceChargeAttack >= chargeAttackCD)
         {
-            // Exact zero only happens on the first charging frame after chargeAttackWaitTime
-            // resets it, so the preview sprite is switched on once per charge.
+            // Exact zero only happens on the first charging frame after a release resets it, so
+            // the preview sprite is switched on once per charge.
             if (chargeAttackStrength == 0)
             {
                 chargedAttack.GetComponent<SpriteRenderer>().enabled = true;
@@ -215,8 +215,9 @@ public class PlayerAbilities : MonoBehaviour
             
             //Reinicia as condições do ataque carregado
             pState.realeasedChargedAttack = false;  
-            // Strength is zeroed only after chargeAttackTime; a new charge started before then
-            // continues from the old value.
+            // The cooldown counts from the release, and a new charge starts from zero strength.
+            timeSinceChargeAttack = 0;
+            chargeAttackStrength = 0;
             StartCoroutine(chargeAttackWaitTime());
         }
     }
@@ -303,8 +304,6 @@ public class PlayerAbilities : MonoBehaviour
         //Só acontece se já estiver enraizada a partir do ground checking
         if (magicSeedReadyToTeleport)
         {
-            // Plant time is not reset on teleport, so it carries over to the next seed's planted
-            // period.
             magicSeedPlantTime += Time.deltaTime;
             if (magicSeedPlantTime >= magicSeedPlantMaxTime)
             {
@@ -332,6 +331,7 @@ public class PlayerAbilities : MonoBehaviour
     private void DestroyMagicSeed()
     {
         timeSinceMagicSeed = 0;
+        magicSeedPlantTime = 0;
         Destroy(magicSeedInstance);
         thereIsMagicSeed = false;
     }
@@ -342,24 +342,26 @@ public class PlayerAbilities : MonoBehaviour
     //Coroutine timer até o final da animação de ataque (deletar o hitbox)
 private IEnumerator attackWaitTime()
     {
+        // attackInstance is shared with the charged attack, so the hitbox of this attack is kept
+        // before the wait.
+        GameObject attack = attackInstance;
         //Tempo de espera
         yield return new WaitForSeconds(attackTime); 
         //No fim reseta o ataque
         pState.attacking = false; 
-        // attackInstance is shared with the charged attack; if the other attack spawned since,
-        // this destroys that newer hitbox instead.
-        Destroy(attackInstance);
+        Destroy(attack);
     }
 
 //Coroutine timer até o final da animação de ataque carregado (deletar o hitbox)
 private IEnumerator chargeAttackWaitTime()
     {
+        GameObject attack = attackInstance;
         //Tempo de espera
         yield return new WaitForSeconds(chargeAttackTime);
     
         //No fim reseta o ataque
         chargeAttackStrength = 0;
-        Destroy(attackInstance);
+        Destroy(attack);
     }
 
 //Após a semente parar de viajar, o timer roda e só então ela cai

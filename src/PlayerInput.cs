@@ -120,10 +120,9 @@ public class PlayerInput : MonoBehaviour
     //acabando com o boost de pulo (não tem como o personagem parar no céu)
     private void SetFalling(InputAction.CallbackContext ctx)
     {
-        // Releasing past jumpThreshold kills upward speed at once; releasing exactly on the
-        // threshold falls through both checks and the jump runs its full length.
+        // Releasing from jumpThreshold on kills upward speed at once.
         if (pMovement.stepsJumped < pMovement.jumpSteps 
-            && pMovement.stepsJumped > pMovement.jumpThreshold 
+            && pMovement.stepsJumped >= pMovement.jumpThreshold 
             && pState.jumping)
         {
             pMovement.StopJumpQuick();

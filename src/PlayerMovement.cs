@@ -134,6 +134,12 @@ public class PlayerMovement : MonoBehaviour
         //tr.emitting ativa o Trail Renderer dentro do player enquanto está dashando
         if (pState.dashing && timeSinceDash >= dashCD && !pState.chargingAttack) 
         {
+            // The branch repeats every frame of the dash, so StopDashing is started on the first
+            // one only, while canDash is still set.
+            if (pState.canDash)
+            {
+                StartCoroutine(StopDashing());
+            }
             pState.canDash = false;
             pState.canJump = false;
             tr.emitting = true;
@@ -143,7 +149,6 @@ public class PlayerMovement : MonoBehaviour
             dashDir = pState.lookingRight ? 1 : -1;
             //A coroutine StopDashing encerra o dash após o dashTime
             rb.velocity = new Vector2(dashDir, 0) * dashSpeed;
-            StartCoroutine(StopDashing());
         }
         else
         {

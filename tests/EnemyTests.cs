@@ -77,9 +77,20 @@ public class EnemyTests : LevelTest
         Play(1);
         Assert.Equal(Color.magenta, HitFront.color);
         Assert.False(eState.attacking);
-        Assert.Null(eState.attackDir);
         Play(40);
+        Assert.Null(eState.attackDir);
         Assert.Equal(10, PlayerHealth);
+    }
+
+    [Fact]
+    public void PlayerStillInTheHitboxAfterACancelledCastIsAttackedAgain()
+    {
+        Play(102, "d");
+        Play(2, "j");
+        Play(10, "d");
+        Assert.True(eState.playerInRange);
+        Play(80);
+        Assert.Equal(8, PlayerHealth);
     }
 
     [Fact]

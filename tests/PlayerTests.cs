@@ -101,6 +101,9 @@ public class PlayerTests : LevelTest
         Assert.False(pState.dashing);
         Assert.False(player.GetComponent<TrailRenderer>().emitting);
         Assert.Equal(6, Body.gravityScale);
+        Play(11);
+        Play(1, "leftShift");
+        Assert.True(pState.dashing, "the cooldown counts from the end of the dash");
     }
 
     [Fact]
@@ -174,6 +177,24 @@ public class PlayerTests : LevelTest
         Assert.False(pState.chargingAttack);
         Assert.False(preview.enabled);
         Assert.Equal("ChargedAttack(Clone)", Private<GameObject>(Abilities, "attackInstance").name);
+        Play(22, "j");
+        Assert.True(pState.chargingAttack);
+        Assert.False(preview.enabled, "the cooldown counts from the release");
+    }
+
+    [Fact]
+    public void TapRightAfterAChargedReleaseLeavesNoHitboxBehind()
+    {
+        Play(30, "j");
+        Play(1);
+        GameObject charged = Private<GameObject>(Abilities, "attackInstance");
+        Play(1, "j");
+        Play(1);
+        GameObject tapped = Private<GameObject>(Abilities, "attackInstance");
+        Assert.NotSame(charged, tapped);
+        Play(20);
+        Assert.False(charged.activeInHierarchy);
+        Assert.False(tapped.activeInHierarchy);
     }
 
     [Theory]
@@ -214,10 +235,18 @@ public class PlayerTests : LevelTest
         Assert.Equal(0.2f, seed.transform.position.y, 2);
         float x = seed.transform.position.x;
         Assert.InRange(x, 5, 6);
+        Play(50);
         Play(1, "k");
         Assert.Equal(x, Position.x, 3);
         Assert.False(Abilities.thereIsMagicSeed);
         Assert.False(seed.activeInHierarchy);
+
+        Play(60);
+        Play(1, "k");
+        Play(50);
+        Assert.True(Abilities.magicSeedReadyToTeleport);
+        Play(130);
+        Assert.True(Abilities.thereIsMagicSeed, "the teleported seed's plant time does not carry over");
     }
 
     [Fact]
