@@ -19,6 +19,15 @@ public class PlayerTests : LevelTest
         return peak;
     }
 
+    // Waits for the cooldown, launches a seed and waits until it is planted.
+    private void LaunchASeedAndLetItPlant()
+    {
+        Play(60);
+        Play(1, "k");
+        Play(50);
+        Assert.True(Abilities.magicSeedReadyToTeleport);
+    }
+
     [Fact]
     public void WalksRightThenLeftTurningToFaceTheWay()
     {
@@ -241,10 +250,7 @@ public class PlayerTests : LevelTest
         Assert.False(Abilities.thereIsMagicSeed);
         Assert.False(seed.activeInHierarchy);
 
-        Play(60);
-        Play(1, "k");
-        Play(50);
-        Assert.True(Abilities.magicSeedReadyToTeleport);
+        LaunchASeedAndLetItPlant();
         Play(130);
         Assert.True(Abilities.thereIsMagicSeed, "the teleported seed's plant time does not carry over");
     }
@@ -266,10 +272,7 @@ public class PlayerTests : LevelTest
     [Fact]
     public void PlantedSeedExpiresAfterItsPlantTime()
     {
-        Play(60);
-        Play(1, "k");
-        Play(50);
-        Assert.True(Abilities.magicSeedReadyToTeleport);
+        LaunchASeedAndLetItPlant();
         Play(140);
         Assert.True(Abilities.thereIsMagicSeed);
         Play(20);
